@@ -31,7 +31,7 @@ public class TrophyManager : MonoBehaviour {
 
             // そのステージが未クリアのものが一つでも 含まれる場合は飾らない
             for(var i=pre; i < data.Key && isTrophyTarget; ++i)
-                GameDataManager.GameData.FindStageData(i, (StageData sd) => isTrophyTarget = sd.StageState >= StageClearState.ClearStage);
+                GameDataManager.GameData.FindStageData(i, (StageData sd) => isTrophyTarget = sd.StageState >= StageState.Cleared);
 
             if (isTrophyTarget)
             {

@@ -1,0 +1,9 @@
+/// <summary>
+/// 時間帯
+/// </summary>
+public enum TimesOfDay
+{
+    DayTime,
+    Evening,
+    Night,
+}
