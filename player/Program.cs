@@ -13,7 +13,7 @@ public static class Game
     {
         Engine.Reset(dataPath);
         Random.InitState(1);
-        //MenuScenes.Register();
+        MenuScenes.Register();
         StageScenes.Register();
         Engine.LoadScene("Title");
         foreach (var method in typeof(GameManager).Assembly.GetTypes()
