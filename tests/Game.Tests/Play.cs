@@ -16,6 +16,7 @@ public abstract class Play : System.IDisposable
     protected Play()
     {
         Engine.Output = Lines.Add;
+        Engine.Reset(Folder);
     }
 
     /// <summary>A launch of the app: what a new process would start from.</summary>
