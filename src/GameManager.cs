@@ -459,8 +459,8 @@ public class GameManager : SingletonMonoBehaviour<GameManager> {
         }
         
         girl.FallFailed();
-        AddSceneFailed();
         GirlDead();
+        AddSceneFailed();
     }
 
     public void FailedObstacle(bool isGorilla)

@@ -169,8 +169,9 @@ public class Girl : MonoBehaviour
     {
         girlState = GirlState.Dead;
         speed = 0;
-        GameManager.Instance.FailedObstacle(isGorilla);
+        // 失敗演出(FailedEnding)の後に結果(FailedResult)にする
         GameManager.Instance.GirlDead();
+        GameManager.Instance.FailedObstacle(isGorilla);
     }
 
     public void FallFailed()
