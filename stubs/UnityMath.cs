@@ -28,7 +28,6 @@ namespace UnityEngine
     {
         public float x, y, z;
         public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-        public Vector3(float x, float y) : this(x, y, 0) { }
         public static Vector3 zero => new Vector3(0, 0, 0);
         public static Vector3 one => new Vector3(1, 1, 1);
         public static Vector3 up => new Vector3(0, 1, 0);
@@ -109,12 +108,6 @@ namespace UnityEngine
         public override string ToString() => string.Format(CultureInfo.InvariantCulture, "RGBA({0:F2}, {1:F2}, {2:F2}, {3:F2})", r, g, b, a);
     }
 
-    public struct Rect
-    {
-        public float x, y, width, height;
-        public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
-    }
-
     public static class Mathf
     {
         public const float PI = (float)System.Math.PI;
@@ -134,7 +127,6 @@ namespace UnityEngine
         public static float Clamp01(float v) => Clamp(v, 0, 1);
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
         public static float InverseLerp(float a, float b, float v) => a != b ? Clamp01((v - a) / (b - a)) : 0f;
-        public static int FloorToInt(float f) => (int)System.Math.Floor(f);
         public static float Atan2(float y, float x) => (float)System.Math.Atan2(y, x);
         public static float DeltaAngle(float current, float target)
         {
@@ -149,8 +141,6 @@ namespace UnityEngine
         static System.Random random = new System.Random(0);
         public static void InitState(int seed) { random = new System.Random(seed); }
         public static float value => (float)random.NextDouble();
-        public static float Range(float min, float max) => min + (max - min) * value;
-        public static int Range(int min, int max) => random.Next(min, max);
     }
 
     public class AnimationCurve
@@ -175,10 +165,8 @@ namespace UnityEngine
         public const float FrameSeconds = 1f / 60f;
         public static float timeScale = 1f;
         public static float time { get; internal set; }
-        public static float unscaledTime { get; internal set; }
         public static float deltaTime => FrameSeconds * timeScale;
         public static float smoothDeltaTime => deltaTime;
-        public static float unscaledDeltaTime => FrameSeconds;
         public static int frameCount { get; internal set; }
     }
 }
