@@ -148,9 +148,9 @@ static class StageScenes
         sound.bgmSource.loop = true;
         sound.seSource = Build.Obj("SE", root.transform, typeof(AudioSource)).GetComponent<AudioSource>();
         var fade = root.GetComponent<FadeManager>();
-        fade.image = Build.Image(root.transform, "Fade");
-        fade.image.color = Color.black;
-        fade.imageColorTo = fade.image.gameObject.AddComponent<ImageColorTo>();
+        var image = Build.Image(root.transform, "Fade");
+        image.color = Color.black;
+        fade.imageColorTo = image.gameObject.AddComponent<ImageColorTo>();
         return root;
     }
 

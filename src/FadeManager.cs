@@ -1,12 +1,10 @@
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// 画面全体の黒フェード（DontDestroyObject上）
 /// </summary>
 public class FadeManager : SingletonMonoBehaviour<FadeManager>
 {
-    public Image image;
     public ImageColorTo imageColorTo;
 
     void Awake()
@@ -21,7 +19,7 @@ public class FadeManager : SingletonMonoBehaviour<FadeManager>
     {
         if (duration <= 0)
         {
-            image.color = Color.clear;
+            imageColorTo.ChangeColor(Color.clear);
             if (callback != null)
                 callback();
             return;

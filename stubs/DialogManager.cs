@@ -7,8 +7,6 @@ public class DialogManager
     string yesLabel = "Yes", noLabel = "No";
     System.Action<bool> pending;
 
-    public bool IsOpen { get { return pending != null; } }
-
     public void SetLabel(string yes, string no, string close)
     {
         yesLabel = yes;

@@ -33,14 +33,13 @@ public static class ES2
     {
         string path, tag;
         Split(identifier, out path, out tag);
-        return tag == null ? File.Exists(path) : Read(path).ContainsKey(tag);
+        return Read(path).ContainsKey(tag);
     }
 
     public static void Delete(string identifier)
     {
         string path, tag;
         Split(identifier, out path, out tag);
-        if (tag == null) { File.Delete(path); return; }
         var data = Read(path);
         if (data.Remove(tag)) Write(path, data);
     }
@@ -48,8 +47,8 @@ public static class ES2
     static void Split(string identifier, out string path, out string tag)
     {
         int q = identifier.IndexOf("?tag=", System.StringComparison.Ordinal);
-        string file = q < 0 ? identifier : identifier.Substring(0, q);
-        tag = q < 0 ? null : identifier.Substring(q + 5);
+        string file = identifier.Substring(0, q);
+        tag = identifier.Substring(q + 5);
         path = Path.Combine(UnityEngine.Application.persistentDataPath, file);
     }
 

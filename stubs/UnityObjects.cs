@@ -107,8 +107,8 @@ namespace UnityEngine
         public Component GetComponent(System.Type type) => components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c));
         public T GetComponentInChildren<T>() => transform.Descendants(true).Select(t => t.gameObject.GetComponent<T>()).FirstOrDefault(c => c != null);
 
-        public void SendMessage(string methodName) { Engine.SendMessage(this, methodName, null, false); }
-        public void SendMessage(string methodName, object value) { Engine.SendMessage(this, methodName, value, true); }
+        public void SendMessage(string methodName) { Engine.SendMessage(this, methodName, null); }
+        public void SendMessage(string methodName, object value) { Engine.SendMessage(this, methodName, value); }
 
         public static GameObject Find(string name) => Engine.LiveObjects().FirstOrDefault(o => o.name == name && o.activeInHierarchy);
     }
@@ -122,8 +122,6 @@ namespace UnityEngine
         public string tag => gameObject.tag;
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
-        public void SendMessage(string methodName) { gameObject.SendMessage(methodName); }
-        public void SendMessage(string methodName, object value) { gameObject.SendMessage(methodName, value); }
     }
 
     public class Behaviour : Component

@@ -290,7 +290,6 @@ namespace UnityEngine
         public List<AnimatorClip> clips = new List<AnimatorClip>();
         readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
         readonly Dictionary<string, int> integers = new Dictionary<string, int>();
-        public string lastTrigger;
         AnimatorClip playing;
         float playTime;
         bool entered;
@@ -303,14 +302,12 @@ namespace UnityEngine
 
         public void SetTrigger(string name)
         {
-            lastTrigger = name;
             Play(clips.Find(c => c.trigger == name));
         }
 
         public void SetBool(string name, bool value) { bools[name] = value; }
         public bool GetBool(string name) => bools.TryGetValue(name, out var b) && b;
         public void SetInteger(string name, int value) { integers[name] = value; }
-        public int GetInteger(string name) => integers.TryGetValue(name, out var i) ? i : 0;
 
         void Play(AnimatorClip clip)
         {
