@@ -7,8 +7,8 @@ public class IMobileNativeAdObject { }
 public static class IMobileSdkAdsUnityPlugin
 {
     public enum AdType { AdTypeSmall, AdTypeRectangle }
-    public enum AdAlignPosition { AdAlignPositionLeft, AdAlignPositionCenter, AdAlignPositionRight }
-    public enum AdValignPosition { AdValignPositionTop, AdValignPositionBottom }
+    public enum AdAlignPosition { AdAlignPositionCenter }
+    public enum AdValignPosition { AdValignPositionBottom }
 
     static readonly Dictionary<int, string> views = new Dictionary<int, string>();
     static int lastViewId;

@@ -33,9 +33,7 @@ namespace UnityEngine
         public override string ToString() => name;
 
         public static T Instantiate<T>(T original) where T : Object => (T)Engine.Instantiate(original, null);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Engine.Instantiate(original, parent);
         public static void Destroy(Object obj) { Engine.Destroy(obj, false); }
-        public static void Destroy(Object obj, float t) { Engine.Destroy(obj, false); }
         public static void DestroyImmediate(Object obj) { Engine.Destroy(obj, true); }
         public static void DontDestroyOnLoad(Object target) { Engine.DontDestroyOnLoad(target); }
         public static T FindObjectOfType<T>() where T : Object => (T)(object)Engine.FindObjectOfType(typeof(T));
@@ -54,7 +52,6 @@ namespace UnityEngine
         [System.NonSerialized] internal bool activeSelfValue = true;
         public string tag = "Untagged";
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name, params System.Type[] types)
         {
             this.name = name;
@@ -119,7 +116,6 @@ namespace UnityEngine
         internal override bool IsAlive => !destroyed && !(gameObject is null) && !gameObject.destroyed;
         public Transform transform => gameObject.transform;
         public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
-        public string tag => gameObject.tag;
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
     }
@@ -159,7 +155,6 @@ namespace UnityEngine
 
         public Vector3 up => rotation * Vector3.up;
         public Transform root => parentValue == null ? this : parentValue.root;
-        public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
 
         public Transform parent
@@ -167,8 +162,6 @@ namespace UnityEngine
             get { return parentValue; }
             set { SetParent(value, true); }
         }
-
-        public void SetParent(Transform newParent) { SetParent(newParent, true); }
 
         public void SetParent(Transform newParent, bool worldPositionStays)
         {

@@ -32,7 +32,7 @@ namespace UnityEngine
         }
     }
 
-    public enum ScreenOrientation { Portrait, PortraitUpsideDown, Landscape, LandscapeRight, AutoRotation }
+    public enum ScreenOrientation { Portrait, Landscape }
 
     public static class Screen
     {
@@ -55,7 +55,7 @@ namespace UnityEngine
         public static void Log(object message) { Engine.Print("log: " + message); }
     }
 
-    public enum KeyCode { None, Escape = 27 }
+    public enum KeyCode { Escape = 27 }
 
     public static class Input
     {
@@ -237,7 +237,6 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        public bool enabled = true;
         public int sortingOrder;
     }
 
@@ -245,7 +244,6 @@ namespace UnityEngine
     {
         public Sprite sprite;
         public bool flipY;
-        public Color color = Color.white;
     }
 
     public class ParticleSystemRenderer : Renderer { }
@@ -438,7 +436,6 @@ namespace UnityEngine.UI
         public Material material
         {
             get { return materialValue ?? (materialValue = new Material("Default UI Material")); }
-            set { materialValue = value; }
         }
     }
 

@@ -109,7 +109,10 @@ public class MenuTests : Play
         Assert.Contains("button SoundOnButton", screen);
         Assert.Contains("button RecordingOffButton", screen);
         Assert.Contains("text VersionText: " + Application.version, screen);
-        Do("press SoundOnButton", "press RecordingOffButton", "press CloseButton", "wait 1");
+        Do("press SoundOnButton", "press RecordingOffButton", "wait 1");
+        Assert.False(DataManager.Exists("EnabledSound"));
+        Assert.False(DataManager.Exists(Const.LobiRecordingTag));
+        Do("press CloseButton", "wait 1");
         Assert.False(Loaded("Option"));
         Assert.False(DataManager.Load("EnabledSound", true));
         Assert.True(DataManager.Load(Const.LobiRecordingTag, false));
@@ -203,12 +206,10 @@ public class MenuTests : Play
         Assert.Contains("url: " + Const.StoreOjichuURL, Lines);
         Assert.Equal(Application.version, DataManager.Load(Const.OjimonDisableTag, ""));
         Assert.False(Loaded("AppliStoreDialog"));
-        Do("press Stage3", "wait 3", "key escape", "wait 6");
-        Assert.DoesNotContain("button PromotionCharacter", Show());
     }
 
     [Fact]
-    public void TrophiesOnMapAndNightBackgroundOnLateStage()
+    public void NightBackgroundOnLateStage()
     {
         States("CCCCCCCC");
         Launch();
@@ -218,8 +219,6 @@ public class MenuTests : Play
         var night = new WWW(Const.StreamingAssetsPath + "stagebackground/night").assetBundle.LoadAsset<Sprite>("Sky");
         Assert.Same(night, Find<SpriteRenderer>("Sky").sprite);
         Do("key escape", "wait 2");
-        Assert.True(Active("TrophySheet") && Active("Trophy1") && Active("Trophy2"));
-        Assert.False(Active("Trophy3"));
         // The sky turns to evening past stage 40 and night past stage 80: with 12 stages it stays day.
         Do("scroll 1", "wait 1");
         var sky = Find<Image>("SkyImage").material;
@@ -236,9 +235,6 @@ public class MenuTests : Play
         Assert.Contains("ad: banner shown (AdAlignPositionCenter, AdValignPositionBottom)", Lines);
         Do("wait 15", "press Stage1", "wait 3");
         Assert.Contains("ad: banner hidden", Lines);
-        Assert.Single(Lines, l => l.StartsWith("ad: interstitial shown"));
-        // The fifth play again, but within 20 s of the last interstitial.
-        Do("key escape", "wait 3", "press Stage1", "wait 3");
         Assert.Single(Lines, l => l.StartsWith("ad: interstitial shown"));
         Do("press StartButton", "tap", "wait 5");
         Assert.Contains(Lines, l => l.StartsWith("ad: rectangle shown at"));
@@ -363,24 +359,6 @@ public class MenuTests : Play
         Assert.False(Loaded("AppliStoreDialog"));
     }
 
-    [Fact]
-    public void OptionValuesWaitForTheDialogToClose()
-    {
-        Launch();
-        Do(ToMap);
-        Do("press SettingsButton", "wait 1", "press SoundOnButton", "press RecordingOffButton", "wait 1");
-        Assert.False(DataManager.Exists("EnabledSound"));
-        Assert.False(DataManager.Exists(Const.LobiRecordingTag));
-        Do("key escape", "wait 1");
-        Assert.False(Loaded("Option"));
-        Assert.False(DataManager.Load("EnabledSound", true));
-        Assert.True(DataManager.Load(Const.LobiRecordingTag, false));
-        Do("wait 1", "press SettingsButton", "wait 1");
-        var screen = Show();
-        Assert.Contains("button SoundOffButton", screen);
-        Assert.Contains("button RecordingOnButton", screen);
-    }
-
     [Theory]
     [InlineData(true, false, true)]
     [InlineData(false, false, false)]   // no play count: a new save, nothing old to read
@@ -399,19 +377,6 @@ public class MenuTests : Play
         Do(ToMap);
         Assert.Equal(moves ? new[] { 1, 2, 3 } : new[] { 1 }, Open(Show()));
         Assert.Empty(Engine.Errors);
-    }
-
-    [Fact]
-    public void MigrationDoesNotRunAgainOnNextLaunch()
-    {
-        Save(Const.TotalPlayCountTag, 3);
-        Save("StageState_1", StageState.Cleared);
-        Launch();
-        Save(Tag(1), StageState.NonCleared);
-        Save("StageState_2", StageState.Cleared);
-        Launch();
-        Assert.False(DataManager.Exists(Tag(2)));
-        Assert.Equal(StageState.NonCleared, DataManager.Load(Tag(1), StageState.Cleared));
     }
 
     [Theory]

@@ -130,7 +130,7 @@ public class StageRunTests : Play
         Save("FailedCount_5", 7);
         StartStage(5);
         Climb();
-        Do("key escape", "wait 1");
+        Do("press GiveUpButton", "wait 1");
         Assert.Contains("analytics: StageEnd StageName=Stage005 State=FailedContinueObstacle", Lines);
         Assert.True(Loaded("Failed") && !Loaded("Continue"));
     }
