@@ -29,6 +29,8 @@ static class Build
     {
         var t = Obj(name, parent, typeof(RectTransform), typeof(Text)).GetComponent<Text>();
         t.text = text;
+        // The dark grey that Unity's editor gives a new UI Text.
+        t.color = new Color(50 / 255f, 50 / 255f, 50 / 255f);
         return t;
     }
 

@@ -62,19 +62,23 @@ public static class Game
         return !Engine.QuitRequested;
     }
 
-    /// <summary>Prints the screen: scenes, then each active text, slider and button, and the girl's height.</summary>
+    /// <summary>Prints the screen: scenes, then each active text (white ones marked), slider and button, the map's sky
+    /// (0 day, 1 evening, 2 night) and the girl's height.</summary>
     static void Show()
     {
         Engine.Print("scenes: " + string.Join(", ", Engine.LoadedScenes));
         foreach (var go in Engine.LiveObjects().Where(o => o.activeInHierarchy))
         {
             var text = go.GetComponent<Text>();
-            if (text != null && text.enabled) Engine.Print("text " + go.name + ": " + text.text.Replace("\n", " "));
+            if (text != null && text.enabled) Engine.Print("text " + go.name + ": " + text.text.Replace("\n", " ") + (text.color.Equals(Color.white) ? " (white)" : ""));
             var slider = go.GetComponent<Slider>();
             if (slider != null) Engine.Print("slider " + go.name + ": " + slider.value.ToString("F2", CultureInfo.InvariantCulture));
             var button = go.GetComponent<Button>();
             if (button != null) Engine.Print("button " + go.name + (button.interactable ? "" : " (disabled)"));
         }
+        var sky = Object.FindObjectOfType<BackgroundChanger>();
+        if (sky != null) Engine.Print("sky: " + sky.transform.GetChild(0).GetComponent<Image>().material
+            .GetFloat(Shader.PropertyToID("_TexLerp")).ToString("F2", CultureInfo.InvariantCulture));
         var girl = Object.FindObjectOfType<Girl>();
         if (girl != null) Engine.Print("height: " + girl.ClimbHeight.ToString("F1", CultureInfo.InvariantCulture));
     }

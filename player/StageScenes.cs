@@ -255,7 +255,7 @@ static class StageScenes
         }
         var gameData = ScriptableObject.CreateInstance<GameData>();
         gameData.name = "DevelopmentGameData";
-        gameData.stages = new[]
+        var designed = new[]
         {
             Stage(1, RadishType.Normal, new[] { Empty(), Block(Root(2, 0)), Empty() }),
             Stage(2, RadishType.Normal, new[] { Empty(), Block(Item<ItemBadWithDirections>(0)), Block(Item<ItemWave>(0)), Empty() }),
@@ -274,6 +274,14 @@ static class StageScenes
             Stage(12, RadishType.Gold, new[] { Empty(), Block(Item<ItemFat>(0, 3)), Empty(), Block(Item<ItemBadWithDirections>(0, 2)), Empty(), Block(Root(0, 1)), Empty(), Empty() },
                 sparrows: 3, gorillaLevel: 3),
         };
+        // Past the twelve designed stages their layouts repeat up to stage 100, the last that the save
+        // migration reads, so the map reaches the evening and night skies (past stages 40 and 80).
+        gameData.stages = designed.Concat(Enumerable.Range(designed.Length, 100 - designed.Length).Select(i =>
+        {
+            var layout = designed[i % designed.Length];
+            return Stage(i + 1, layout.radishSpriteData.radishType, layout.stageBlockPrefabs, layout.statusAilmentBlockPrefabs,
+                layout.sparrowCount, layout.enabledGorilla ? layout.gorillaSpeedLevel : 0);
+        })).ToArray();
         return gameData;
     }
 }

@@ -20,7 +20,7 @@ public class MenuTests : Play
     }
 
     /// <summary>The stage numbers whose map node can be pressed.</summary>
-    static int[] Open(string[] screen) => Enumerable.Range(1, 12).Where(n => screen.Contains("button Stage" + n)).ToArray();
+    static int[] Open(string[] screen) => Enumerable.Range(1, GameDataManager.GameData.StageCount).Where(n => screen.Contains("button Stage" + n)).ToArray();
 
     static StageNode Node(int n) => Find<StageNode>("Stage" + n);
 
@@ -82,7 +82,7 @@ public class MenuTests : Play
         Do("wait 4");
         Assert.Equal(new[] { 1, 2 }, Open(Show()));
         Assert.Contains("sound: se_stageAppear", Lines);
-        Assert.Equal(1 / 11f, Object.FindObjectOfType<StageSelectManager>().scrollRect.horizontalNormalizedPosition, 2);
+        Assert.Equal(1 / 99f, Object.FindObjectOfType<StageSelectManager>().scrollRect.horizontalNormalizedPosition, 4);
     }
 
     [Fact]
@@ -209,21 +209,27 @@ public class MenuTests : Play
     }
 
     [Fact]
-    public void NightBackgroundOnLateStage()
+    public void NightBackgroundOnLateStageAndMapSkyFollowsScroll()
     {
         States("CCCCCCCC");
         Launch();
         Do("wait 6");
-        Assert.Equal(Color.white, Find<Text>("StageNumberingText").color);
-        Assert.Equal(Color.white, Find<Text>("TimeRecordText").color);
+        var screen = Show();
+        Assert.Contains("text StageNumberingText: 九本目 (white)", screen);
+        Assert.Contains("text TimeRecordText: 00'00\"000 (white)", screen);
         var night = new WWW(Const.StreamingAssetsPath + "stagebackground/night").assetBundle.LoadAsset<Sprite>("Sky");
         Assert.Same(night, Find<SpriteRenderer>("Sky").sprite);
-        Do("key escape", "wait 2");
-        // The sky turns to evening past stage 40 and night past stage 80: with 12 stages it stays day.
+        // The map's sky turns to evening past stage 40 and to night past stage 80.
+        Do("key escape", "wait 2", "scroll 0.5", "wait 1");
+        Assert.Contains("sky: 1.00", Show());
         Do("scroll 1", "wait 1");
-        var sky = Find<Image>("SkyImage").material;
-        Assert.Equal("DayTime", sky.GetTexture("_FirstTex").name);
-        Assert.Equal(0, sky.GetFloat(Shader.PropertyToID("_TexLerp")));
+        Assert.Contains("sky: 2.00", Show());
+        Do("scroll 0", "wait 1.5");
+        Assert.Contains("sky: 0.00", Show());
+        Do("press Stage1", "wait 3");
+        screen = Show();
+        Assert.Contains("text StageNumberingText: 一本目", screen);
+        Assert.Contains("text TimeRecordText: 00'00\"000", screen);
     }
 
     [Fact]
@@ -295,10 +301,10 @@ public class MenuTests : Play
     [InlineData("", 1, 1, true, false, false)]
     [InlineData("", 1, 2, false, false, true)]             // no video ready
     [InlineData("C", 1, 5, true, false, true)]             // already cleared
-    [InlineData("CCCCCCCCCCC", 12, 2, true, false, true)]  // the last stage
+    [InlineData(null, 100, 2, true, false, true)]  // the last stage, the ones before it cleared
     public void SkipAndTipsAfterFailures(string states, int stage, int failures, bool video, bool skip, bool tips)
     {
-        States(states);
+        States(states ?? new string('C', stage - 1));
         Save("FailedCount_" + stage, failures);
         Launch();
         AdfurikunMovieRewardUtility.IsPrepared = video;
@@ -367,7 +373,7 @@ public class MenuTests : Play
     {
         Save("StageState_1", StageState.Cleared);
         Save("StageState_2", StageState.Skipped);
-        Save("StageState_50", StageState.Cleared);
+        Save("StageState_100", StageState.Cleared);
         if (playCount) Save(Const.TotalPlayCountTag, 3);
         if (migrated) Save("DataMigrated", "0.9");
         Launch();
@@ -375,7 +381,8 @@ public class MenuTests : Play
         Assert.Equal(moves ? StageState.Cleared : StageState.NonCleared, DataManager.Load(Tag(1), StageState.NonCleared));
         Assert.Equal(moves ? StageState.Skipped : StageState.NonCleared, DataManager.Load(Tag(2), StageState.NonCleared));
         Do(ToMap);
-        Assert.Equal(moves ? new[] { 1, 2, 3 } : new[] { 1 }, Open(Show()));
+        // The last stage's cleared state counts as one more viewed stage.
+        Assert.Equal(moves ? new[] { 1, 2, 3, 4 } : new[] { 1 }, Open(Show()));
         Assert.Empty(Engine.Errors);
     }
 
