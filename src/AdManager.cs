@@ -251,7 +251,7 @@ public class AdManager : SingletonMonoBehaviour<AdManager> {
     {
 		SingletonMonoBehaviour<SoundManager>.Instance.PauseBGM();
 		SingletonMonoBehaviour<SoundManager>.Instance.StopSE();
-		// Game time is frozen for the video. Only the AdClose callback sets it back to 1.
+		// Game time is frozen for the video. The AdClose or FailedPlaying callback sets it back to 1.
 		Time.timeScale = 0f;
 
         StartCoroutine(_playMovieAd());
@@ -311,7 +311,7 @@ public class AdManager : SingletonMonoBehaviour<AdManager> {
         }
         
         // Landscapeに戻す
-		if (state == AdManager.RAD_MovieStatus.AdClose)
+		if (state == AdManager.RAD_MovieStatus.AdClose || state == AdManager.RAD_MovieStatus.FailedPlaying)
 		{
 			Screen.orientation = ScreenOrientation.Landscape;
 			SingletonMonoBehaviour<SoundManager>.Instance.ReplayBGM();

@@ -34,7 +34,7 @@ public class AppliStoreDialogManager : MonoBehaviour
 
     void Update()
     {
-        if (Input.GetKey(KeyCode.Escape))
+        if (Input.GetKeyDown(KeyCode.Escape))
         {
             // 戻るキーは断った扱い
             Store(false);

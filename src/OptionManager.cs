@@ -57,8 +57,8 @@ public class OptionManager : MonoBehaviour
 
     void Update()
     {
-		// GetKey is true on every frame the key is held, so the End trigger can be set repeatedly.
-		if (Input.GetKey(KeyCode.Escape))
+		// GetKeyDown is true only on the frame the key goes down, so the End trigger is set once.
+		if (Input.GetKeyDown(KeyCode.Escape))
 		{
             canvasAnimator.SetTrigger("End");
 		}

@@ -191,8 +191,8 @@ public class RadishManager : SingletonMonoBehaviour<RadishManager>
                 break;
         }
 
-        // Loading may finish later, so gorilla can still be null when Scroll or TeleportRadish
-        // touch it.
+        // Loading may finish later, so gorilla can still be null when Scroll (which skips it) or
+        // TeleportRadish touch it.
         SingletonMonoBehaviour<AssetBundleManager>.Instance.LoadAssetBundle(path, assetBundle =>
         {
             gorilla = Instantiate(assetBundle.LoadAsset<GameObject>("Gorilla")).GetComponent<Gorilla>();
@@ -318,8 +318,9 @@ public class RadishManager : SingletonMonoBehaviour<RadishManager>
             ground.AddPositionY(-scrollHeight * farGroundCoefficient);
         }
 
-        // Returns before moving the rival when it is disabled, since gorilla stays null then.
-        if (!stageData.enabledGorilla)
+        // Returns before moving the rival when it is disabled or its bundle has not loaded yet,
+        // since gorilla stays null then.
+        if (!stageData.enabledGorilla || !gorilla)
             return;
 
         // ゴリラを動かす

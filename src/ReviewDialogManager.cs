@@ -35,7 +35,7 @@ public class ReviewDialogManager : MonoBehaviour
 
     void Update()
     {
-		if (Input.GetKey(KeyCode.Escape))
+		if (Input.GetKeyDown(KeyCode.Escape))
 		{
 			// The back key counts as declining the review.
 			Review(false);

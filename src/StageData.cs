@@ -224,8 +224,9 @@ public class StageData : ScriptableObject
             StageState = StageState.Cleared;
         }
 
-        // Progress marker is dropped on clear, and the getter also ignores it once cleared.
+        // Progress marker is dropped on clear, and the cache takes the getter's cleared value.
         DataManager.Remove(PreviousDeadPlaceTag);
+        previousDeadPlaceLerpCache = -1f;
     }
 
     public void StageSkip()

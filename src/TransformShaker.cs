@@ -10,17 +10,19 @@ public class TransformShaker : MonoBehaviour {
     public int shakeCount = 3;
 
     Vector3 position;
+    int runningShakes;
 
     public void Shake() {
         StartCoroutine(Lerp());
     }
 
     /// <summary>
-    /// The position is captured on each call, so starting a second shake mid-shake makes the
-    /// shifted position the new rest point.
+    /// The rest position is captured only when no other shake is running, so a second shake
+    /// started mid-shake keeps the first one's rest point.
     /// </summary>
     IEnumerator Lerp() {
-        position = transform.position;
+        if (runningShakes++ == 0)
+            position = transform.position;
         var t = 0f;
         while (t < 1) {
             t += Time.smoothDeltaTime / shakeTime;
@@ -34,6 +36,7 @@ public class TransformShaker : MonoBehaviour {
             yield return null;
         }
 
+        --runningShakes;
         // Snaps back exactly, because the last step can overshoot t = 1.
         transform.position = position;
     }

@@ -20,7 +20,7 @@ public class VideoRecordingDialogManager : MonoBehaviour {
 
     void Update () {
         // エスケープキーでダイアログ終了
-        if (Input.GetKey(KeyCode.Escape))
+        if (Input.GetKeyDown(KeyCode.Escape))
         {
             canvasAnimator.SetTrigger("End");
 

@@ -63,6 +63,8 @@ namespace UnityEngine
         internal static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
         public static bool GetMouseButtonDown(int button) => mouseButtons.Contains(button);
         public static bool GetKey(KeyCode key) => keys.Contains(key);
+        /// <summary>The player's keys are down for one frame only, so a held key is one just pressed.</summary>
+        public static bool GetKeyDown(KeyCode key) => keys.Contains(key);
 
         internal static void Clear()
         {

@@ -25,6 +25,7 @@ public abstract class Play : System.IDisposable
         LocalCacheManager.Clear();
         typeof(GameDataManager).GetField("gameDataCache", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
         AdfurikunMovieRewardUtility.IsPrepared = true;
+        AdfurikunMovieRewardUtility.FailsToPlay = false;
         if (Kayac.Lobi.SDK.LobiRecBridge.IsCapturing()) Kayac.Lobi.SDK.LobiRecBridge.StopCapturing();
         Game.Boot(Folder);
     }

@@ -130,6 +130,9 @@ public class StageRunTests : Play
         Save("FailedCount_5", 7);
         StartStage(5);
         Climb();
+        AdfurikunMovieRewardUtility.FailsToPlay = true;
+        Do("press ContinueButton", "wait 0.5");
+        Assert.Equal(1f, Time.timeScale);
         Do("press GiveUpButton", "wait 1");
         Assert.Contains("analytics: StageEnd StageName=Stage005 State=FailedContinueObstacle", Lines);
         Assert.True(Loaded("Failed") && !Loaded("Continue"));
@@ -228,6 +231,7 @@ public class StageRunTests : Play
         }
         Assert.True(xs.Count > 1 && xs.First() > xs.Last());
         Assert.True(gorillaClimbed);
+        Assert.Empty(Engine.Errors);
     }
 
     // ---- The rules the runs rest on ----
