@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 13 to 25: the map, result screens, dialogs, options, ads and saved progress; then the rules they rest on.</summary>
+/// <summary>The map, result screens, dialogs, options, ads and saved progress; then the rules they rest on.</summary>
 public class MenuTests : Play
 {
     static readonly string[] ToMap = { "wait 6", "key escape", "wait 2" };
@@ -51,7 +51,7 @@ public class MenuTests : Play
         Assert.True(Loaded("Failed"));
     }
 
-    // ---- Jobs 13 to 25 ----
+    // ---- The map, the screens and the saves ----
 
     [Fact]
     public void MapShowsViewedStagesAndOpensOne()

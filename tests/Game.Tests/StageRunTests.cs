@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 1 to 12: the title, a stage's run and what happens in it.</summary>
+/// <summary>The title, a stage's run and what happens in it.</summary>
 public class StageRunTests : Play
 {
     static GameManager Game => GameManager.Instance;
