@@ -52,7 +52,7 @@ public class AdManager : SingletonMonoBehaviour<AdManager> {
     {
         // A duplicate removes only this component, not its GameObject. The first instance keeps
         // the SDK registrations.
-        if(this != SingletonMonoBehaviour<AdManager>.Instance)
+        if(this != AdManager.Instance)
         {
             Destroy (this);
             return;
@@ -249,8 +249,8 @@ public class AdManager : SingletonMonoBehaviour<AdManager> {
 
     public void playMovieAd()
     {
-		SingletonMonoBehaviour<SoundManager>.Instance.PauseBGM();
-		SingletonMonoBehaviour<SoundManager>.Instance.StopSE();
+		SoundManager.Instance.PauseBGM();
+		SoundManager.Instance.StopSE();
 		// Game time is frozen for the video. The AdClose or FailedPlaying callback sets it back to 1.
 		Time.timeScale = 0f;
 
@@ -314,7 +314,7 @@ public class AdManager : SingletonMonoBehaviour<AdManager> {
 		if (state == AdManager.RAD_MovieStatus.AdClose || state == AdManager.RAD_MovieStatus.FailedPlaying)
 		{
 			Screen.orientation = ScreenOrientation.Landscape;
-			SingletonMonoBehaviour<SoundManager>.Instance.ReplayBGM();
+			SoundManager.Instance.ReplayBGM();
 			Time.timeScale = 1f;
 		}
 

@@ -25,7 +25,7 @@ public class Confusion : StatusAilment
         confusionSnapshot.TransitionTo(1.0f);
 
         // Music is rerouted to the confusion group until Disable resets it.
-        SingletonMonoBehaviour<SoundManager>.Instance.ChangeBGMAudioMixerGroup(confusionMixerGroup);
+        SoundManager.Instance.ChangeBGMAudioMixerGroup(confusionMixerGroup);
     }
 
     protected override void Destruct()
@@ -44,7 +44,7 @@ public class Confusion : StatusAilment
         // rather than cutting off.
         cameraFilter.enabled = false;
 
-        SingletonMonoBehaviour<SoundManager>.Instance.ResetBGMAudioMixerGroup();
+        SoundManager.Instance.ResetBGMAudioMixerGroup();
     }
 
     /// <summary>

@@ -20,24 +20,24 @@ public class FailedManager : MonoBehaviour
 
 	private void Awake()
 	{
-		SingletonMonoBehaviour<AdManager>.Instance.showRectangle();
+		AdManager.Instance.showRectangle();
         // The skip button needs both a rewarded video that is ready and a stage that allows
         // skipping. Readiness is only checked here, so OnSkip checks it again.
-        skipButton.gameObject.SetActive(SingletonMonoBehaviour<AdManager>.Instance.isReadyMovieAd() && SingletonMonoBehaviour<GameManager>.Instance.StageData.IsSkippable);
-		tipsButton.gameObject.SetActive(SingletonMonoBehaviour<GameManager>.Instance.StageData.IsEnabledTips);
+        skipButton.gameObject.SetActive(AdManager.Instance.isReadyMovieAd() && GameManager.Instance.StageData.IsSkippable);
+		tipsButton.gameObject.SetActive(GameManager.Instance.StageData.IsEnabledTips);
 	}
 
     // 外部誘導
     public void OpenDeveloperStore()
     {
-		AnalyticsManager.DeveloperStore(SingletonMonoBehaviour<GameManager>.Instance.StageData);
+		AnalyticsManager.DeveloperStore(GameManager.Instance.StageData);
 		Application.OpenURL(Const.DeveloperURL);
     }
 
     // ステージ紹介
     public void OpenLobiVideos()
     {
-		Kayac.Lobi.SDK.LobiRecBridge.PresentLobiPlay(string.Empty, SingletonMonoBehaviour<GameManager>.Instance.StageData.lobiRecCategoryName, false, string.Empty);
+		Kayac.Lobi.SDK.LobiRecBridge.PresentLobiPlay(string.Empty, GameManager.Instance.StageData.lobiRecCategoryName, false, string.Empty);
     }
 
 	public void OnStageSelect()
@@ -46,7 +46,7 @@ public class FailedManager : MonoBehaviour
 		fadeEventReceiver.FadeOutCallback = delegate { 
 		sceneChanger.ImmidiateChangeScene("StageSelect");
 		};
-		SingletonMonoBehaviour<AdManager>.Instance.closeRectangle();
+		AdManager.Instance.closeRectangle();
 	}
 
 	public void OnRetry()
@@ -54,22 +54,22 @@ public class FailedManager : MonoBehaviour
 		fadeEventReceiver.FadeOutCallback = delegate { 
 			sceneChanger.ImmidiateChangeScene("Stage");
 		};
-		SingletonMonoBehaviour<AdManager>.Instance.closeRectangle();
+		AdManager.Instance.closeRectangle();
 	}
 
 	public void OpenSkip()
 	{
-		SingletonMonoBehaviour<AdManager>.Instance.closeRectangle();
+		AdManager.Instance.closeRectangle();
 	}
 
 	public void CloseSkip()
 	{
-		SingletonMonoBehaviour<AdManager>.Instance.showRectangle();
+		AdManager.Instance.showRectangle();
 	}
 
     public void OnSkip()
     {
-		if (!SingletonMonoBehaviour<AdManager>.Instance.isReadyMovieAd())
+		if (!AdManager.Instance.isReadyMovieAd())
 		{
 			return;
 		}
@@ -78,8 +78,8 @@ public class FailedManager : MonoBehaviour
 		// for this one.
 		finishedPlayingFlag = false;
 
-		SingletonMonoBehaviour<AdManager>.Instance.setMovieRewardCallback(gameObject);
-		SingletonMonoBehaviour<AdManager>.Instance.playMovieAd();
+		AdManager.Instance.setMovieRewardCallback(gameObject);
+		AdManager.Instance.playMovieAd();
 	}
 
 	/// <summary>
@@ -102,7 +102,7 @@ public class FailedManager : MonoBehaviour
 				// Closing early gives nothing.
 				if (finishedPlayingFlag)
 				{
-					SingletonMonoBehaviour<GameManager>.Instance.StageSkip();
+					GameManager.Instance.StageSkip();
 				}
 				break;
 			}

@@ -75,7 +75,7 @@ public abstract class Item<T> : MonoBehaviour where T : StatusAilment
             itemlevel.gameObject.SetActive(false);
         transform.FindChildrensComponent<Script_SpriteStudio_Root>(animation =>
         {
-            SingletonMonoBehaviour<SoundManager>.Instance.PlaySE("Sounds/SE/se_ojyamaGet");
+            SoundManager.Instance.PlaySE("Sounds/SE/se_ojyamaGet");
             animation.AnimationPlay("pop", 1, () =>
                 {
                     // The item is destroyed only through the pop callback; without a SpriteStudio

@@ -22,7 +22,7 @@ public class OptionManager : MonoBehaviour
 	{
 		versionText.text = Application.version;
 
-		enabledSound = SingletonMonoBehaviour<SoundManager>.Instance.EnabledSound;
+		enabledSound = SoundManager.Instance.EnabledSound;
 		soundButtonOn.gameObject.SetActive(enabledSound);
 		soundButtonOff.gameObject.SetActive(!enabledSound);
 
@@ -39,7 +39,7 @@ public class OptionManager : MonoBehaviour
 		// Choices are only written to storage when the fade-out ends. Until then, recording lives
 		// only in the field.
 		fadeEventReceiver.FadeOutCallback = delegate {
-			SingletonMonoBehaviour<SoundManager>.Instance.SaveEnabledSound(enabledSound);
+			SoundManager.Instance.SaveEnabledSound(enabledSound);
 			SceneManager.UnloadScene("Option");
 			DataManager.Save(Const.LobiRecordingTag, enabledRecording);
             // The cache holds halves of the start-up resolution, so shifting left doubles them:
@@ -67,7 +67,7 @@ public class OptionManager : MonoBehaviour
 	public void EnabledSound(bool enabled)
 	{
 		enabledSound = enabled;
-		SingletonMonoBehaviour<SoundManager>.Instance.EnabledSound = enabled;
+		SoundManager.Instance.EnabledSound = enabled;
 	}
 
 	public void EnabledRecording(bool enabled)

@@ -193,7 +193,7 @@ public class RadishManager : SingletonMonoBehaviour<RadishManager>
 
         // Loading may finish later, so gorilla can still be null when Scroll (which skips it) or
         // TeleportRadish touch it.
-        SingletonMonoBehaviour<AssetBundleManager>.Instance.LoadAssetBundle(path, assetBundle =>
+        AssetBundleManager.Instance.LoadAssetBundle(path, assetBundle =>
         {
             gorilla = Instantiate(assetBundle.LoadAsset<GameObject>("Gorilla")).GetComponent<Gorilla>();
             SceneManager.MoveGameObjectToScene(gorilla.gameObject, gameObject.scene);
@@ -211,7 +211,7 @@ public class RadishManager : SingletonMonoBehaviour<RadishManager>
     {
         string path = "RadishBody/" + stageData.radishSpriteData.radishType.ToString();
         // Sprites stay null until this callback runs; a teleport before then assigns null sprites.
-        SingletonMonoBehaviour<AssetBundleManager>.Instance.LoadAssetBundle(path, assetBundle =>
+        AssetBundleManager.Instance.LoadAssetBundle(path, assetBundle =>
         {
             radishBodyRoot = assetBundle.LoadAsset<Sprite>("Root");
             radishBodyNormal = assetBundle.LoadAsset<Sprite>("Normal");

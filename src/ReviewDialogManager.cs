@@ -16,13 +16,13 @@ public class ReviewDialogManager : MonoBehaviour
         fadeEventReceiver.FadeOutCallback = delegate 
 		{ 
 			SceneManager.UnloadScene("ReviewDialog");
-			SingletonMonoBehaviour<SuccessManager>.Instance.ChangeSceneStageSelect();
+			SuccessManager.Instance.ChangeSceneStageSelect();
 		};
     }
 
     public void Review(bool enabled)
     {
-		AnalyticsManager.Review(SingletonMonoBehaviour<GameManager>.Instance.StageData, enabled);
+		AnalyticsManager.Review(GameManager.Instance.StageData, enabled);
 		// Saving the current version marks this version as already asked, whichever answer was
 		// given.
 		DataManager.Save(Const.ReviewDisableTag, Application.version);

@@ -32,7 +32,7 @@ public class StageSelectManager : SingletonMonoBehaviour<StageSelectManager> {
     {
         // 各画像の読み込み
         var key = "StageSelectGround";
-        SingletonMonoBehaviour<AssetBundleManager>.Instance.LoadAssetBundle(key, (assetBundle) => {
+        AssetBundleManager.Instance.LoadAssetBundle(key, (assetBundle) => {
             var ground = assetBundle.LoadAsset<Sprite>("Ground");
 
             grounds.FindAllChildComponent<Image>((i) => {
@@ -78,7 +78,7 @@ public class StageSelectManager : SingletonMonoBehaviour<StageSelectManager> {
 
         yield return null;
 
-        SingletonMonoBehaviour<FadeManager>.Instance.FadeIn(0);
+        FadeManager.Instance.FadeIn(0);
 
         // 遷移要素が何かあるときはステージリザルトによばれたとき
         if (LocalCacheManager.Exists(Const.StageClearIndexTag))
@@ -208,9 +208,9 @@ public class StageSelectManager : SingletonMonoBehaviour<StageSelectManager> {
     {
         base.OnDestroy();
         // This guard avoids creating an ad manager while the scene is being torn down.
-        if (SingletonMonoBehaviour<AdManager>.ExistsInstance)
+        if (AdManager.ExistsInstance)
         {
-            SingletonMonoBehaviour<AdManager>.Instance.closeBanner();
+            AdManager.Instance.closeBanner();
         }
     }
 
