@@ -275,29 +275,29 @@ public class AdManager : SingletonMonoBehaviour<AdManager> {
     // 動画広告のコールバック
     void MovieRewardCallback(System.Collections.ArrayList arr)
     {
-        AdManager.RAD_MovieStatus state;
+        RAD_MovieStatus state;
         // リワード広告のステータスを返します。 
         switch ((AdfurikunMovieRewardUtility.ADF_MovieStatus)arr[0] )
         {
             case AdfurikunMovieRewardUtility.ADF_MovieStatus.NotPrepared:
-                state = AdManager.RAD_MovieStatus.NotPrepared;
+                state = RAD_MovieStatus.NotPrepared;
                 break;
             case AdfurikunMovieRewardUtility.ADF_MovieStatus.PrepareSuccess:
-                state = AdManager.RAD_MovieStatus.PrepareSuccess;
+                state = RAD_MovieStatus.PrepareSuccess;
                 break;
             case AdfurikunMovieRewardUtility.ADF_MovieStatus.StartPlaying:
-                state = AdManager.RAD_MovieStatus.StartPlaying;
+                state = RAD_MovieStatus.StartPlaying;
                 break;
             case AdfurikunMovieRewardUtility.ADF_MovieStatus.FinishedPlaying:
-                state = AdManager.RAD_MovieStatus.FinishedPlaying;
+                state = RAD_MovieStatus.FinishedPlaying;
                 break;
             case AdfurikunMovieRewardUtility.ADF_MovieStatus.FailedPlaying:
-                state = AdManager.RAD_MovieStatus.FailedPlaying;
+                state = RAD_MovieStatus.FailedPlaying;
                 // Orientation is restored on failure as well as on close.
                 Screen.orientation = ScreenOrientation.Landscape;
                 break;
             case AdfurikunMovieRewardUtility.ADF_MovieStatus.AdClose:
-                state = AdManager.RAD_MovieStatus.AdClose;
+                state = RAD_MovieStatus.AdClose;
                 break;
             default:
                 return;
@@ -311,7 +311,7 @@ public class AdManager : SingletonMonoBehaviour<AdManager> {
         }
         
         // Landscapeに戻す
-		if (state == AdManager.RAD_MovieStatus.AdClose || state == AdManager.RAD_MovieStatus.FailedPlaying)
+		if (state == RAD_MovieStatus.AdClose || state == RAD_MovieStatus.FailedPlaying)
 		{
 			Screen.orientation = ScreenOrientation.Landscape;
 			SoundManager.Instance.ReplayBGM();
