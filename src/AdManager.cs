@@ -45,7 +45,7 @@ public class AdManager : SingletonMonoBehaviour<AdManager> {
 
 	public string nativeAdTitle {set;get;}
     public string nativeAdDescription {set;get;}
-    public string nativeAdSponcered {set;get;}
+    public string nativeAdSponsored {set;get;}
     public Sprite nativeAdImage {set;get;}
 
     void Awake()
@@ -220,7 +220,7 @@ public class AdManager : SingletonMonoBehaviour<AdManager> {
 	}
 
 
-	public bool LoadedNavtiveAd{
+	public bool LoadedNativeAd{
 		set{nativeAdLoaded=value;}
 		get{return nativeAdLoaded;}
 	}
@@ -323,10 +323,10 @@ public class AdManager : SingletonMonoBehaviour<AdManager> {
         callbackObj.SendMessage("MovieRewardCallback", state);
     }
 
-    private string getAdConst(RAD_CONST const_str)
+    private string getAdConst(RAD_CONST adConst)
     {
         // Debug builds get the DEV_ ids. A key with no case returns an empty string.
-        switch (const_str)
+        switch (adConst)
         {
             case RAD_CONST.IMobilePublisherId:
                 return Debug.isDebugBuild ? Const.DEV_IMobilePublisherId : Const.IMobilePublisherId;

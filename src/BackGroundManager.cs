@@ -20,15 +20,15 @@ public class BackGroundManager : MonoBehaviour
     {
         var number = GameManager.Instance.StageData.StageNumbering;
         TimesOfDay timesOfDay = TimesOfDay.DayTime;
-        int abs = 0;
+        int startNumber = 0;
 
         // Picks the entry with the largest key not above the stage number, e.g. keys 1 and 20 give
         // key 20's value for stage 25; stages below every key stay daytime.
         foreach (KeyValuePair<int, TimesOfDay> condition in backgroundConditions)
         {
-            if (abs <= condition.Key && condition.Key <= number)
+            if (startNumber <= condition.Key && condition.Key <= number)
             {
-                abs = condition.Key;
+                startNumber = condition.Key;
                 timesOfDay = condition.Value;
             }
         }
@@ -40,9 +40,9 @@ public class BackGroundManager : MonoBehaviour
             var skySprite = assetBundle.LoadAsset<Sprite>("Sky");
             sky.sprite = skySprite;
             sky.transform.FindAllChildComponent<SpriteRenderer>(sr => sr.sprite = skySprite);
-            var montainSprite = assetBundle.LoadAsset<Sprite>("Mountain");
-            mountain.sprite = montainSprite;
-            mountain.transform.FindAllChildComponent<SpriteRenderer>(sr=> sr.sprite = montainSprite);
+            var mountainSprite = assetBundle.LoadAsset<Sprite>("Mountain");
+            mountain.sprite = mountainSprite;
+            mountain.transform.FindAllChildComponent<SpriteRenderer>(sr=> sr.sprite = mountainSprite);
         });
         
         //夜の設定

@@ -572,6 +572,6 @@ public class GameManager : SingletonMonoBehaviour<GameManager> {
     }
     
     public void NativeBridgeCallback(string param_str){  
-        AdManager.Instance.LoadedNavtiveAd = true;  
+        AdManager.Instance.LoadedNativeAd = true;  
     }
 }

@@ -50,11 +50,11 @@ public class StageSelectManager : SingletonMonoBehaviour<StageSelectManager> {
         // Only after three stages are viewed and while the disable flag is unset.
         if (GameDataManager.GameData.ViewedStageCount >= 3 && !DataManager.Exists(Const.OjimonDisableTag))
         {
-            StartCoroutine(ApperOjimon());
+            StartCoroutine(AppearOjimon());
         }
     }
 
-    IEnumerator ApperOjimon()
+    IEnumerator AppearOjimon()
     {
         yield return new WaitForSeconds(2.5f);
 

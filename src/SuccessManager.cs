@@ -56,7 +56,7 @@ public class SuccessManager : SingletonMonoBehaviour<SuccessManager> {
     void Start()
     {
 
-        if (AdManager.Instance.LoadedNavtiveAd)
+        if (AdManager.Instance.LoadedNativeAd)
         {
             prWindow.gameObject.SetActive(true);
         }

@@ -6,10 +6,10 @@ using System.Collections.Generic;
 public class TrophyManager : MonoBehaviour {
 
     [Serializable]
-    public class SFDictionary : AdvancedInspector.UDictionary<int, GameObject> { }
+    public class TrophyDictionary : AdvancedInspector.UDictionary<int, GameObject> { }
 
     // 各クリア条件
-    public SFDictionary trophies = new SFDictionary();
+    public TrophyDictionary trophies = new TrophyDictionary();
 
     public GameObject sheet;
 
