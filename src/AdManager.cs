@@ -243,8 +243,7 @@ public class AdManager : SingletonMonoBehaviour<AdManager> {
     public bool isReadyMovieAd()
     {
         // リワード広告の準備が整っているかを返します。
-        AdfurikunMovieRewardUtility rewardUtl = AdfurikunMovieRewardUtility.instance;
-		return rewardUtl.isPreparedMovieReward();
+		return AdfurikunMovieRewardUtility.instance.isPreparedMovieReward();
     }
 
     public void playMovieAd()

@@ -32,8 +32,7 @@ public class BackgroundChanger : MonoBehaviour {
 
     void Start() {
 
-        var key = "StageSelectBackground";
-        AssetBundleManager.Instance.LoadAssetBundle(key, (assetBundle) => {
+        AssetBundleManager.Instance.LoadAssetBundle("StageSelectBackground", (assetBundle) => {
             skyMaterial.SetTexture("_FirstTex", assetBundle.LoadAsset<Sprite>("DayTime").texture);
             skyMaterial.SetTexture("_SecondTex", assetBundle.LoadAsset<Sprite>("Evening").texture);
             skyMaterial.SetTexture("_ThirdTex", assetBundle.LoadAsset<Sprite>("Night").texture);

@@ -22,7 +22,7 @@ public class GameData : ScriptableObject
     {
         get
         {
-            return stages.ToList().Count(stage => stage.IsCleared);
+            return stages.Count(stage => stage.IsCleared);
         }
     }
 
@@ -35,7 +35,7 @@ public class GameData : ScriptableObject
         {
             // The +1 also counts the next stage, which has not been viewed yet: 3 viewed stages
             // give 4. This relies on states at or above ClearedOrViewed meaning viewed.
-            return stages.ToList().Count(stage => stage.StageState >= StageState.ClearedOrViewed) + 1;
+            return stages.Count(stage => stage.StageState >= StageState.ClearedOrViewed) + 1;
         }
     }
 

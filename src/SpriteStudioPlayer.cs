@@ -1,5 +1,5 @@
 using UnityEngine;
-using System.Collections. Generic;
+using System.Collections.Generic;
 
 [RequireComponent(typeof(Script_SpriteStudio_Root))]
 public class SpriteStudioPlayer : MonoBehaviour

@@ -31,8 +31,7 @@ public class StageSelectManager : SingletonMonoBehaviour<StageSelectManager> {
     void Start()
     {
         // 各画像の読み込み
-        var key = "StageSelectGround";
-        AssetBundleManager.Instance.LoadAssetBundle(key, (assetBundle) => {
+        AssetBundleManager.Instance.LoadAssetBundle("StageSelectGround", (assetBundle) => {
             var ground = assetBundle.LoadAsset<Sprite>("Ground");
 
             grounds.FindAllChildComponent<Image>((i) => {

@@ -13,7 +13,7 @@ public class SuccessManager : SingletonMonoBehaviour<SuccessManager> {
     public SceneChanger sceneChanger;
     public FadeEventReceiver fadeEventReceiver;
 
-    [FormerlySerializedAsAttribute("radishHeight")]
+    [FormerlySerializedAs("radishHeight")]
     public Text timeRecordText;
 
     public GameObject updateTimeRecord;
